@@ -1,0 +1,36 @@
+// Stand-in for the NotificationCenter script: observers listen by name, and a post reaches each
+// live observer of that name by SendMessage(name, notification).
+using System.Collections.Generic;
+using UnityEngine;
+
+public class NotificationCenter
+{
+    public static NotificationCenter DefaultCenter { get; } = new NotificationCenter();
+
+    readonly Dictionary<string, List<Component>> observers = new Dictionary<string, List<Component>>();
+
+    public void AddObserver(Component observer, string name)
+    {
+        if (!observers.TryGetValue(name, out var list)) observers[name] = list = new List<Component>();
+        list.Add(observer);
+    }
+
+    public void PostNotification(Component sender, string name)
+    {
+        if (!observers.TryGetValue(name, out var list)) return;
+        list.RemoveAll(o => !o);
+        foreach (var observer in list.ToArray()) observer.SendMessage(name, new Notification(sender, name));
+    }
+
+    public class Notification
+    {
+        public Component sender;
+        public string name;
+
+        public Notification(Component sender, string name)
+        {
+            this.sender = sender;
+            this.name = name;
+        }
+    }
+}
