@@ -44,7 +44,7 @@ public class BuyCashButton: ZallalinComponent {
         coinText.text = AddCoin.ToSeparatedNumber(3, ",");
         // Takes the key from its last underscore on and turns that underscore into "$", so a key
         // ending "_0.99" shows "$0.99"; a key with no underscore shows unchanged.
-        priceText.text = key.Substring(key.LastIndexOf("_")).Replace("_", "$");
+        priceText.text = key.Substring(Mathf.Max(0, key.LastIndexOf("_"))).Replace("_", "$");
     }
 
 }

@@ -108,9 +108,9 @@ public class SmoothFollow : MonoBehaviour
                 cameraList[i] = cdata.Copy();
                 if (nowFollowData.name == cameraList[i].name)
                 {
-                    // The live preset is repointed at the list entry, so its per-frame edits now
-                    // change the stored copy too.
-                    nowFollowData = cameraList[i];
+                    // The live preset becomes a copy of the new entry, so its per-frame edits
+                    // leave the stored preset untouched.
+                    nowFollowData = cameraList[i].Copy();
                 }
                 Debug.Log("Override:" + cdata.name);
                 return;
