@@ -1,157 +1,149 @@
-// The host's part, as Unity would play it: builds one scene, sends what the rest of the game sends
-// (ParkOK from the stop's trigger, "ResetCamera", the mission flow's calls), feeds input through
-// the input stand-ins and runs frames at 50 a second, printing what each job gives.
-using System;
+// The host's part: builds one scene, sends what the rest of the game sends, feeds input and runs
+// frames at 50 a second, printing what each job gives.
 using System.Linq;
 using UnityEngine;
 using UnityStandardAssets.CrossPlatformInput;
+using static System.Console;
 
 static class Program
 {
+    static string Join<T>(System.Collections.Generic.IEnumerable<T> items) => string.Join(" ", items);
+
     static void Main()
     {
-        Scene.Add<global::Main>("Main", Vector3.zero);
-        var flow = Scene.Add<GameFlow>("GameFlow", Vector3.zero);
+        Scene.Add<global::Main>("Main");
+        var flow = Scene.Add<GameFlow>("GameFlow");
 
-        Console.WriteLine("== J1 AI car");
+        WriteLine("== J1 AI car");
         AICar car = Scene.TrafficCar(new Vector3(100, 0, 0), new Vector3(100, 0, 20), new Vector3(120, 0, 20));
-        for (int i = 1; i <= 4; i++)
-        {
-            Scene.Run(1);
-            Console.WriteLine($"{i}s: at {car.transform.position}, yaw {car.transform.eulerAngles.y:F1}, to {(car.point ? car.point.name : "none")}");
-        }
+        Scene.Run(2.5f);
+        WriteLine($"2.5 s: at {car.transform.position}, yaw {car.transform.eulerAngles.y:F1}, to {car.point.name}");
+        Scene.Run(1.5f);
+        WriteLine($"4 s: at {car.transform.position}, point left {(bool)car.point}");
 
-        Console.WriteLine("== J2 Bus stop boarding");
+        WriteLine("== J2 Bus stop");
         BusRoadInfo bus = Scene.Bus();
         BusParkMission stop = Scene.BusStop(new Vector3(8, 0, 0), 6);
+        GameObject door = Scene.UiPiece("OpenBusDoor", false), door2 = Scene.UiPiece("OpenBusDoor2", true);
         Scene.Run(Scene.FrameTime);
-        Console.WriteLine($"waiting after Start: {stop.list.Count} of 6");
+        WriteLine($"waiting after Start: {stop.list.Count} of 6");
         stop.SendMessage("ParkOK", bus.gameObject);
         float seconds = 0;
         for (; stop && seconds < 30; seconds += 0.5f) Scene.Run(0.5f);
-        Console.WriteLine($"stop removed after {seconds}s: {!stop}; BusPeopleGoInOver heard {flow.boardingsDone} time(s)");
+        WriteLine($"door shown {door.activeSelf}; stop removed after {seconds} s; door2 shown {door2.activeSelf}; BusPeopleGoInOver heard {flow.boardingsDone}");
 
-        Console.WriteLine("== J3 School stop boarding");
+        WriteLine("== J3 School stop");
         SchoolOverBusNode school = Scene.School(new Vector3(0, 0, 10), new Vector3(3, 0, 6), new Vector3(-2, 0, 9), new Vector3(0, 0, 12));
         bus.StartWalk(school);
-        Console.WriteLine("timeList (walk, delay, end): " + string.Join(" ", bus.timeList));
-        Console.WriteLine($"riders {bus.currentPeoplelist.Count}, node sent {school.peopleIndex}");
+        WriteLine($"timeList {Join(bus.timeList)}; riders {bus.currentPeoplelist.Count}");
         Scene.Run(8);
-        Console.WriteLine("inside after 8 s: " + string.Join(", ", school.getInList.Select(p => p.InBusSpace())));
+        WriteLine($"inside after 8 s: {Join(school.getInList.Select(p => p.InBusSpace()))}");
 
-        Console.WriteLine("== J5 Skip the walk (StartFinishSchoolWalk, context menu StartWalk)");
+        WriteLine("== J5 Skip (after StartFinishSchoolWalk and the context menu StartWalk)");
         SchoolOverBusNode school2 = Scene.School(new Vector3(-10, 0, 0), new Vector3(-10, 0, 0));
+        DancePeople pupil = school2.getInList[0];
         bus.StartFinishSchoolWalk(school2);
         EngineLoop.RunContextMenu(bus, "StartWalk");
         Scene.Run(0.5f);
         bus.SkipWalk();
-        Console.WriteLine($"after SkipWalk: walking {school2.getInList[0].InActionState()}, inside {school2.getInList[0].InBusSpace()}");
+        WriteLine($"walking {pupil.InActionState()}, inside {pupil.InBusSpace()}");
 
-        Console.WriteLine("== J6 Riders");
-        Console.WriteLine($"inside: {bus.PassagerNumber()}");
+        WriteLine("== J6 Riders");
+        WriteLine($"inside: {bus.PassagerNumber()}");
 
-        Console.WriteLine("== J4 Get-off stop");
+        WriteLine("== J4 Get-off stop");
         EngineLoop.RunContextMenu(bus, "GetOffPoint");
-        Console.WriteLine("exit path: " + string.Join(" -> ", bus.getOffPathList.Select(t => t.name)));
         var gettingOff = school.getInList.Take(2).ToList();
         GetOffBusNode station = Scene.Station(new Vector3(6, 0, 0), gettingOff, new Vector3(6, 0, -1), new Vector3(7, 0, 2));
         bus.StartWalk(station);
-        Console.WriteLine("timeList (walk, delay, end): " + string.Join(" ", bus.timeList) + $"; node's list now {station.getOutList.Count}");
+        WriteLine($"exit path {Join(bus.getOffPathList.Select(t => t.name))}; timeList {Join(bus.timeList)}; node's list {station.getOutList.Count}");
         Scene.Run(6);
-        Console.WriteLine("standing at: " + string.Join(" ", gettingOff.Select(p => p.transform.position)) + $"; inside: {bus.PassagerNumber()}");
-        UnityEngine.Object.Destroy(school.getInList[2].gameObject);
+        WriteLine($"standing at {Join(gettingOff.Select(p => p.transform.position))}; inside {bus.PassagerNumber()}");
+        Object.Destroy(school.getInList[2].gameObject);
         Scene.Run(Scene.FrameTime);
-        Console.WriteLine($"one rider destroyed, inside: {bus.PassagerNumber()}");
+        WriteLine($"one destroyed, inside {bus.PassagerNumber()}");
 
-        Console.WriteLine("== J8 Coin pack label");
+        WriteLine("== J8 Coin pack label");
         BuyCashButton pack = Scene.CoinPack("coinpack_large_0.99", 1234567, true);
         EngineLoop.RunContextMenu(pack, "FreshInfo");
-        Console.WriteLine($"\"{pack.coinText.text}\" \"{pack.priceText.text}\"");
+        WriteLine($"{pack.coinText.text} {pack.priceText.text}");
 
-        Console.WriteLine("== J7 Buy a coin pack");
+        WriteLine("== J7 Buy");
         pack.ClickBuy();
-        Console.WriteLine($"money: {(global::Main.Sington().GetUserData().money)}");
+        WriteLine($"money: {(global::Main.Sington().GetUserData().money)}");
 
-        Console.WriteLine("== J9 Touch camera");
+        WriteLine("== J9 Touch camera");
         Screen.width = 640;
-        var touch = Scene.Add<CameraTouchCtrl>("TouchCamera", Vector3.zero);
+        var touch = Scene.Add<CameraTouchCtrl>("TouchCamera");
         touch.angle = new Vector3(30, 0, 0);
         ETCInput.SetAxis("TX", 20);
         ETCInput.SetAxis("TY", -20);
-        Scene.Run(1);
-        Console.WriteLine($"speed {touch.speed} at width 640; 1 s: {touch.transform.eulerAngles}");
-        Scene.Run(3);
-        Console.WriteLine($"4 s: {touch.transform.eulerAngles}");
+        Scene.Run(4);
+        WriteLine($"speed {touch.speed} at width 640; 4 s: {touch.transform.eulerAngles}");
         ETCInput.SetAxis("TX", 0);
         ETCInput.SetAxis("TY", 0);
         NotificationCenter.DefaultCenter.PostNotification(null, "ResetCamera");
         Scene.Run(Scene.FrameTime);
-        Console.WriteLine($"ResetCamera: {touch.transform.eulerAngles}");
+        WriteLine($"ResetCamera: {touch.transform.eulerAngles}");
 
-        Console.WriteLine("== J10 Lights and reversing beep");
+        WriteLine("== J10 Lights and beep");
         var lights = bus.GetComponent<CarLightsCtrl>();
         bus.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, -3);
         CrossPlatformInputManager.SetAxis("Horizontal", 1);
         CrossPlatformInputManager.SetAxis("Vertical", -1);
         CrossPlatformInputManager.SetButtonDown("Jump");
         Scene.Run(2.5f);
-        Console.WriteLine($"right {lights.rightLight[0].activeSelf}, left {lights.leftLight[0].activeSelf}, brake {lights.breakLight[0].activeSelf}");
+        WriteLine($"right, left, brake: {lights.rightLight[0].activeSelf} {lights.leftLight[0].activeSelf} {lights.breakLight[0].activeSelf}");
         CrossPlatformInputManager.SetAxis("Vertical", 0);
         CrossPlatformInputManager.SetButtonUp("Jump");
         bus.GetComponent<Rigidbody>().velocity = new Vector3(0, 1, 5);
         Scene.Run(1.5f);
-        Console.WriteLine($"released: right {lights.rightLight[0].activeSelf}, brake {lights.breakLight[0].activeSelf}");
+        WriteLine($"released: right {lights.rightLight[0].activeSelf}, brake {lights.breakLight[0].activeSelf}");
 
-        Console.WriteLine("== J11 Camera presets");
+        WriteLine("== J11 Camera presets");
         SmoothFollow rig = Scene.CameraRig(bus.transform);
         Transform anchor = rig.transform.FindChild("AnchorPoint");
-        rig.OnChangeCamera += (target, data) => Console.WriteLine($"OnChangeCamera: {data.name} on {target.name}");
-        rig.OnChangeTarget += (target, data) => Console.WriteLine($"OnChangeTarget: {target.name}");
+        rig.OnChangeCamera += (target, data) => WriteLine($"OnChangeCamera {data.name} on {target.name}");
         Scene.Run(Scene.FrameTime);
-        Console.WriteLine($"start: angles {rig.transform.eulerAngles}, anchor {anchor.localPosition}");
+        WriteLine($"start: {rig.transform.eulerAngles}, anchor {anchor.localPosition}");
         rig.ChangeCameraByName("Top");
         Scene.Run(1);
-        Console.WriteLine($"1 s to Top: angles {rig.transform.eulerAngles}, anchor {anchor.localPosition}");
         rig.ChangeCameraByName("Nowhere");
         rig.ChangeTargetAtNext(car.transform);
         rig.ChangeCameraByName("Back", false);
-        Console.WriteLine($"snapped: anchor {anchor.localPosition}");
         rig.ChangeTargetNow(bus.transform);
-        SmoothFollowData nearer = rig.ReturnCamera("Back").Copy();
-        nearer.distance = 6;
-        rig.OverrideCamera(nearer);
-        Console.WriteLine($"stored distance {rig.ReturnCamera("Back").distance}, live {rig.nowFollowData.distance}");
+        WriteLine($"target {rig.target.name}, preset {rig.nowFollowData.name}");
 
-        Console.WriteLine("== J12 Camera each frame");
+        WriteLine("== J12 Camera each frame");
         Scene.Run(1);
-        Console.WriteLine($"bus climbing at {bus.transform.position}: rig {rig.transform.position}, angles {rig.transform.eulerAngles}, anchor {anchor.localPosition}");
+        WriteLine($"bus at {bus.transform.position}: rig {rig.transform.position} {rig.transform.eulerAngles}, anchor {anchor.localPosition}");
         var wall = Scene.Add<BoxCollider>("Wall", bus.transform.position + new Vector3(0, 1.5f, -3), bus.transform);
         wall.size = new Vector3(4, 4, 0.5f);
         wall.gameObject.layer = 8;
         Scene.Run(1);
-        Console.WriteLine($"wall: anchor {anchor.localPosition}");
+        Write($"wall: anchor {anchor.localPosition}; ");
         wall.gameObject.SetActive(false);
         Scene.Run(2);
-        Console.WriteLine($"no wall: anchor {anchor.localPosition}");
+        WriteLine($"gone: {anchor.localPosition}");
 
-        Console.WriteLine("== J13 Fade change");
+        WriteLine("== J13 Fade");
         rig.ChangeCameraByNameWithFade("Top", 0.5f, 0.3f);
         for (int i = 1; i <= 6; i++)
         {
             Scene.Run(0.25f);
-            FadeEffect fade = GameObject.FindObjectOfType<FadeEffect>();
-            Console.WriteLine($"{i * 0.25f:F2}s: alpha {(fade ? fade.alpha.ToString("F2") : "gone")}, preset {rig.nowFollowData.name}");
+            FadeEffect fade = Object.FindObjectOfType<FadeEffect>();
+            WriteLine($"{i * 0.25f:F2} s: alpha {(fade ? fade.alpha.ToString("F2") : "gone")}, {rig.nowFollowData.name}");
         }
 
-        Console.WriteLine("== J14 Shake");
+        WriteLine("== J14 Shake");
         Transform lens = anchor.GetChild(0);
         rig.ShakeCamera(1, 0.5f);
         rig.ChangeCameraByName("Back", false);
         rig.ShakeCamera(1, 0.5f);
         rig.ShakeCamera(1, 0.5f);
         Scene.Run(0.5f);
-        Console.WriteLine($"shaking: {lens.localPosition}");
+        Write($"shaking: {lens.localPosition}; ");
         Scene.Run(0.6f);
-        Console.WriteLine($"after: {lens.localPosition}");
+        WriteLine($"after: {lens.localPosition}");
     }
 }

@@ -8,7 +8,7 @@ public static class Scene
 {
     public const float FrameTime = 0.02f;
 
-    public static GameObject Make(string name, Vector3 position, Transform parent = null)
+    public static GameObject Make(string name, Vector3 position = default, Transform parent = null)
     {
         var gameObject = new GameObject(name);
         gameObject.transform.parent = parent;
@@ -16,7 +16,7 @@ public static class Scene
         return gameObject;
     }
 
-    public static T Add<T>(string name, Vector3 position, Transform parent = null) where T : Component, new() =>
+    public static T Add<T>(string name, Vector3 position = default, Transform parent = null) where T : Component, new() =>
         Make(name, position, parent).AddComponent<T>();
 
     // Frames at 50 a second.
@@ -41,34 +41,32 @@ public static class Scene
         return car;
     }
 
-    // The bus at the origin facing +z, under BusRoot beside RoadInfoPositon/GetOffPath. The walk
-    // into the bus goes by Door to Seat; the exit path's children are listed outside first.
+    // The bus, under BusRoot beside RoadInfoPositon/GetOffPath; walks go in by Door to Seat.
     public static BusRoadInfo Bus()
     {
-        Transform root = Make("BusRoot", Vector3.zero).transform;
-        GameObject bus = Make("Bus", Vector3.zero, root);
+        Transform root = Make("BusRoot").transform;
+        GameObject bus = Make("Bus", default, root);
         bus.AddComponent<Rigidbody>();
         var info = bus.AddComponent<BusRoadInfo>();
-        info.list = new[] { Make("Door", new Vector3(1.5f, 0, 2), bus.transform).transform, Make("Seat", Vector3.zero, bus.transform).transform };
-        Transform exit = Make("GetOffPath", Vector3.zero, Make("RoadInfoPositon", Vector3.zero, root).transform).transform;
+        info.list = new[] { Make("Door", new Vector3(1.5f, 0, 2), bus.transform).transform, Make("Seat", default, bus.transform).transform };
+        Transform exit = Make("GetOffPath", default, Make("RoadInfoPositon", default, root).transform).transform;
         Make("Outside", new Vector3(4, 0, 2), exit);
         Make("Step", new Vector3(1.5f, 0, 2), exit);
         var lights = bus.AddComponent<CarLightsCtrl>();
-        lights.rightLight = new[] { Make("RightLight", Vector3.zero, bus.transform) };
-        lights.leftLight = new[] { Make("LeftLight", Vector3.zero, bus.transform) };
-        lights.breakLight = new[] { Make("BrakeLight", Vector3.zero, bus.transform) };
+        lights.rightLight = new[] { Make("RightLight", default, bus.transform) };
+        lights.leftLight = new[] { Make("LeftLight", default, bus.transform) };
+        lights.breakLight = new[] { Make("BrakeLight", default, bus.transform) };
         return info;
     }
 
     public static List<DancePeople> People(Transform parent, params Vector3[] positions)
     {
         var people = new List<DancePeople>();
-        for (int i = 0; i < positions.Length; i++) people.Add(Add<DancePeople>(parent.name + " person " + i, positions[i], parent));
+        for (int i = 0; i < positions.Length; i++) people.Add(Add<DancePeople>("Person" + i, positions[i], parent));
         return people;
     }
 
-    // A bus stop: its trigger carries the mission with the waiting passengers; the UI holds the
-    // door pieces, "OpenBusDoor" hidden and "OpenBusDoor2" shown.
+    // A bus stop: its trigger carries the mission with the waiting passengers.
     public static BusParkMission BusStop(Vector3 position, int waiting)
     {
         GameObject stop = Make("BusStop", position);
@@ -76,9 +74,14 @@ public static class Scene
         var places = new Vector3[waiting];
         for (int i = 0; i < waiting; i++) places[i] = position + new Vector3(0, 0, i - 2);
         mission.list = People(stop.transform, places);
-        Add<UITween>("OpenBusDoor", Vector3.zero).gameObject.SetActive(false);
-        Add<UITween>("OpenBusDoor2", Vector3.zero);
         return mission;
+    }
+
+    public static GameObject UiPiece(string name, bool shown)
+    {
+        GameObject piece = Add<UITween>(name).gameObject;
+        piece.SetActive(shown);
+        return piece;
     }
 
     public static SchoolOverBusNode School(Vector3 position, params Vector3[] pupils)
@@ -98,12 +101,11 @@ public static class Scene
         return station;
     }
 
-    // The follow camera rig with its AnchorPoint and Camera, starting on "Back"; "Top" looks down
-    // from afar, in AxleSingleLerpMode, turning slowly, and does not shake.
+    // The follow camera rig with its AnchorPoint and Camera, starting on "Back".
     public static SmoothFollow CameraRig(Transform target)
     {
         var rig = Add<SmoothFollow>("CameraRig", target.position);
-        Add<Camera>("Camera", Vector3.zero, Make("AnchorPoint", Vector3.zero, rig.transform).transform);
+        Add<Camera>("Camera", default, Make("AnchorPoint", default, rig.transform).transform);
         rig.target = target;
         rig.cameraList.Add(new SmoothFollowData
         {
@@ -122,19 +124,17 @@ public static class Scene
 
     public static BuyCashButton CoinPack(string key, int addCoin, bool removeAd)
     {
-        var button = Add<BuyCashButton>("CoinPack", Vector3.zero);
+        var button = Add<BuyCashButton>("CoinPack");
         button.key = key;
         button.AddCoin = addCoin;
         button.removeAd = removeAd;
-        button.coinText = Add<Text>("CoinText", Vector3.zero, button.transform);
-        button.priceText = Add<Text>("PriceText", Vector3.zero, button.transform);
+        button.coinText = Add<Text>("CoinText", default, button.transform);
+        button.priceText = Add<Text>("PriceText", default, button.transform);
         return button;
     }
 }
 
-/// <summary>
-/// The part of the game that hears the stop's "BusPeopleGoInOver".
-/// </summary>
+// The part of the game that hears the stop's "BusPeopleGoInOver".
 public class GameFlow : MonoBehaviour
 {
     public int boardingsDone;

@@ -6,8 +6,8 @@ namespace UnityStandardAssets.CrossPlatformInput;
 
 public static class CrossPlatformInputManager
 {
-    static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-    static readonly HashSet<string> buttonsHeld = new HashSet<string>();
+    static readonly Dictionary<string, float> axes = new();
+    static readonly HashSet<string> buttonsHeld = new();
 
     public static float GetAxis(string name) => axes.GetValueOrDefault(name);
     public static bool GetButton(string name) => buttonsHeld.Contains(name);

@@ -1,5 +1,4 @@
-// Stand-in for the DOTween asset (DG.Tweening): only the position shake that SmoothFollow calls.
-// The tween runs as a component on the shaken object, so the engine stand-in's frames drive it.
+// Stand-in for the DOTween asset: the position shake, run by the frames as a component.
 using UnityEngine;
 
 namespace DG.Tweening;
@@ -19,7 +18,7 @@ public class Tweener : MonoBehaviour
         return this;
     }
 
-    // A random offset of at most strength each frame; when the time is up, back to rest.
+    // A random offset of at most strength each frame, then back to rest.
     void Update()
     {
         elapsed += Time.deltaTime;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public static class ETCInput
 {
-    static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+    static readonly Dictionary<string, float> axes = new();
 
     public static float GetAxis(string name) => axes.GetValueOrDefault(name);
 

@@ -7,11 +7,11 @@ public class NotificationCenter
 {
     public static NotificationCenter DefaultCenter { get; } = new NotificationCenter();
 
-    readonly Dictionary<string, List<Component>> observers = new Dictionary<string, List<Component>>();
+    readonly Dictionary<string, List<Component>> observers = new();
 
     public void AddObserver(Component observer, string name)
     {
-        if (!observers.TryGetValue(name, out var list)) observers[name] = list = new List<Component>();
+        if (!observers.TryGetValue(name, out var list)) observers[name] = list = new();
         list.Add(observer);
     }
 
@@ -19,18 +19,12 @@ public class NotificationCenter
     {
         if (!observers.TryGetValue(name, out var list)) return;
         list.RemoveAll(o => !o);
-        foreach (var observer in list.ToArray()) observer.SendMessage(name, new Notification(sender, name));
+        foreach (var observer in list.ToArray()) observer.SendMessage(name, new Notification { sender = sender, name = name });
     }
 
     public class Notification
     {
         public Component sender;
         public string name;
-
-        public Notification(Component sender, string name)
-        {
-            this.sender = sender;
-            this.name = name;
-        }
     }
 }

@@ -1,7 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine), the host that runs the game's scripts; it is not the
-// engine. It keeps a scene of GameObjects and sends their messages frame by frame through
-// EngineLoop, with the vector maths of System.Numerics. Nothing is drawn, and no force, gravity
-// or collision is simulated: a Rigidbody only moves by its velocity.
+// Stand-in for the Unity engine, the host: a scene of GameObjects whose messages EngineLoop sends
+// frame by frame. Nothing is drawn; a Rigidbody only moves by its velocity, with no forces.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,7 +25,7 @@ public class GameObject : Object
 {
     public int layer;
     public readonly Transform transform;
-    internal readonly List<Component> components = new List<Component>();
+    internal readonly List<Component> components = new();
     public bool activeSelf { get; private set; } = true;
 
     public GameObject(string name)
@@ -95,7 +93,7 @@ public class MonoBehaviour : Component
 public class Transform : Component
 {
     internal Transform parentTransform;
-    internal readonly List<Transform> children = new List<Transform>();
+    internal readonly List<Transform> children = new();
     public Vector3 localPosition;
     public Quaternion localRotation = Quaternion.identity;
     public Vector3 localScale = Vector3.one;
@@ -174,22 +172,22 @@ public struct Vector3
 
     public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 
-    public static Vector3 zero => new Vector3(0, 0, 0);
-    public static Vector3 one => new Vector3(1, 1, 1);
-    public static Vector3 forward => new Vector3(0, 0, 1);
-    public static Vector3 up => new Vector3(0, 1, 0);
-    public static Vector3 right => new Vector3(1, 0, 0);
+    public static Vector3 zero => new(0, 0, 0);
+    public static Vector3 one => new(1, 1, 1);
+    public static Vector3 forward => new(0, 0, 1);
+    public static Vector3 up => new(0, 1, 0);
+    public static Vector3 right => new(1, 0, 0);
 
     public float magnitude => ((N.Vector3)this).Length();
 
-    public static implicit operator N.Vector3(Vector3 v) => new N.Vector3(v.x, v.y, v.z);
-    public static implicit operator Vector3(N.Vector3 v) => new Vector3(v.X, v.Y, v.Z);
+    public static implicit operator N.Vector3(Vector3 v) => new(v.x, v.y, v.z);
+    public static implicit operator Vector3(N.Vector3 v) => new(v.X, v.Y, v.Z);
 
-    public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-    public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-    public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
-    public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-    public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
+    public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
+    public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
+    public static Vector3 operator -(Vector3 a) => new(-a.x, -a.y, -a.z);
+    public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
+    public static Vector3 operator /(Vector3 a, float d) => new(a.x / d, a.y / d, a.z / d);
 
     public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
     public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
@@ -209,22 +207,22 @@ public struct Quaternion
 
     Quaternion(N.Quaternion q) { this.q = q; }
 
-    public static Quaternion identity => new Quaternion(N.Quaternion.Identity);
+    public static Quaternion identity => new(N.Quaternion.Identity);
 
     // Rotates z degrees around the z axis, then x around the x axis, then y around the y axis.
     public static Quaternion Euler(Vector3 euler) =>
-        new Quaternion(N.Quaternion.CreateFromYawPitchRoll(euler.y / Mathf.Rad2Deg, euler.x / Mathf.Rad2Deg, euler.z / Mathf.Rad2Deg));
+        new(N.Quaternion.CreateFromYawPitchRoll(euler.y / Mathf.Rad2Deg, euler.x / Mathf.Rad2Deg, euler.z / Mathf.Rad2Deg));
 
-    public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(a.q * b.q);
+    public static Quaternion operator *(Quaternion a, Quaternion b) => new(a.q * b.q);
     public static Vector3 operator *(Quaternion rotation, Vector3 point) => N.Vector3.Transform(point, rotation.q);
 
-    public static Quaternion Inverse(Quaternion rotation) => new Quaternion(N.Quaternion.Inverse(rotation.q));
-    public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => new Quaternion(N.Quaternion.Lerp(a.q, b.q, Mathf.Clamp01(t)));
+    public static Quaternion Inverse(Quaternion rotation) => new(N.Quaternion.Inverse(rotation.q));
+    public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => new(N.Quaternion.Lerp(a.q, b.q, Mathf.Clamp01(t)));
 
     public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
     {
         float angle = 2 * MathF.Acos(MathF.Min(MathF.Abs(N.Quaternion.Dot(from.q, to.q)), 1)) * Mathf.Rad2Deg;
-        return angle == 0 ? to : new Quaternion(N.Quaternion.Slerp(from.q, to.q, MathF.Min(1, maxDegreesDelta / angle)));
+        return angle == 0 ? to : new(N.Quaternion.Slerp(from.q, to.q, MathF.Min(1, maxDegreesDelta / angle)));
     }
 
     // The angles that Euler turns back into this rotation, each in 0..360.
@@ -267,7 +265,7 @@ public static class Time
 
 public static class Random
 {
-    internal static readonly System.Random random = new System.Random();
+    internal static readonly System.Random random = new();
 
     // The upper bound is excluded.
     public static int Range(int min, int max) => random.Next(min, max);
@@ -303,7 +301,7 @@ public struct LayerMask
     int value;
 
     public static implicit operator int(LayerMask mask) => mask.value;
-    public static implicit operator LayerMask(int value) => new LayerMask { value = value };
+    public static implicit operator LayerMask(int value) => new() { value = value };
 }
 
 public class BoxCollider : Component
@@ -342,16 +340,13 @@ public static class Physics
     }
 }
 
-/// <summary>
-/// The frame loop that the host runs: Frame sends one frame's messages to every active object,
-/// Clear empties the scene.
-/// </summary>
+// The frame loop that the host runs; Clear empties the scene.
 public static class EngineLoop
 {
     internal const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-    internal static readonly List<GameObject> objects = new List<GameObject>();
-    internal static readonly List<Object> toDestroy = new List<Object>();
-    internal static readonly List<Invocation> invokes = new List<Invocation>();
+    internal static readonly List<GameObject> objects = new();
+    internal static readonly List<Object> toDestroy = new();
+    internal static readonly List<Invocation> invokes = new();
     internal static float time;
 
     internal class Invocation
