@@ -25,7 +25,7 @@ public static class Scene
         for (int i = 0; i < System.Math.Round(seconds / FrameTime); i++) EngineLoop.Frame(FrameTime);
     }
 
-    // A traffic car at the origin of its route, each point leading to the next.
+    // A traffic car at start, its route points each leading to the next.
     public static AICar TrafficCar(Vector3 start, params Vector3[] route)
     {
         var car = Add<AICar>("AICar", start);
