@@ -373,6 +373,7 @@ public class SmoothFollow : MonoBehaviour
             UpdateCamera();
         }
         //Velocity
+        if (!target) return;
         if (Time.deltaTime != 0)
             targetSpeed = (target.position - oldSpeed) / Time.deltaTime;
         oldSpeed = target.position;

@@ -257,6 +257,10 @@ public class JobTests : SceneTest
         Assert.InRange(rig.transform.eulerAngles.y, 10, 20);
         Assert.InRange(bus.transform.position.z - rig.transform.position.z, 0.5f, 1.5f);
         Assert.InRange(rig.transform.FindChild("AnchorPoint").localPosition.x, 1, 2);
+        Vector3 rest = rig.transform.position;
+        rig.target = null;
+        Scene.Run(1);
+        AssertAt(rest, rig.transform.position);
     }
 
     [Fact]
