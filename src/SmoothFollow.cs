@@ -111,6 +111,7 @@ public class SmoothFollow : MonoBehaviour
                     // The live preset becomes a copy of the new entry, so its per-frame edits
                     // leave the stored preset untouched.
                     nowFollowData = cameraList[i].Copy();
+                    oldDistance = nowFollowData.distance;
                 }
                 Debug.Log("Override:" + cdata.name);
                 return;

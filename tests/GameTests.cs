@@ -436,9 +436,11 @@ public class RuleTests : SceneTest
         SmoothFollowData spin = rig.ReturnCamera("Back").Copy();
         spin.useLineRotate = true;
         spin.rotateSpeed = new Vector3(0, 10, 0);
+        spin.distance = 12;
         rig.OverrideCamera(spin);
         Scene.Run(1);
         Assert.Equal(10, rig.nowFollowData.angleOffset.y, 1);
+        Assert.Equal(12, rig.nowFollowData.distance);
         Assert.Equal(spin.angleOffset, rig.ReturnCamera("Back").angleOffset);
     }
 
