@@ -301,10 +301,10 @@ public class SmoothFollow : MonoBehaviour
         if (nowFollowData.isDetectWall)
         {
             RaycastHit hit;
-            if (Physics.Linecast(transform.position, AnchorPoint.position, out hit, (int)nowFollowData.cullLayer))
+            if (Physics.Linecast(transform.position, transform.TransformPoint(new Vector3(0, 0, -oldDistance) + nowFollowData.positionOffset), out hit, (int)nowFollowData.cullLayer))
             {
-                // A wall between rig and anchor pulls the camera in to the hit distance; with no
-                // hit it goes back to the preset distance.
+                // A wall between rig and the anchor's place at preset distance pulls the camera in
+                // to the hit distance; with no hit it goes back to the preset distance.
                 nowFollowData.distance = Vector3.Distance(transform.position, hit.point);
             }
             else

@@ -414,15 +414,24 @@ public class RuleTests : SceneTest
     [Fact]
     public void WallPullsTheCameraInAndLetsItGoBack()
     {
-        SmoothFollow rig = Scene.CameraRig(Scene.Bus().transform);
+        BusRoadInfo bus = Scene.Bus();
+        SmoothFollow rig = Scene.CameraRig(bus.transform);
         Transform anchor = rig.transform.FindChild("AnchorPoint");
         var wall = Scene.Add<BoxCollider>("Wall", new Vector3(0, 1, -3));
         wall.size = new Vector3(4, 4, 0.5f);
         Scene.Run(1);
         AssertAt(new Vector3(0, 2, -8), anchor.localPosition);
         wall.gameObject.layer = 8;
-        Scene.Run(1);
+        Scene.Run(2);
         Assert.InRange(anchor.localPosition.z, -6, -2.5f);
+        // Driving off, the camera only goes out.
+        bus.GetComponent<Rigidbody>().velocity = Vector3.forward;
+        for (int i = 0; i < 150; i++)
+        {
+            float z = anchor.localPosition.z;
+            Scene.Run(Scene.FrameTime);
+            Assert.True(anchor.localPosition.z < z + 0.001f);
+        }
         wall.gameObject.SetActive(false);
         Scene.Run(3);
         AssertAt(new Vector3(0, 2, -8), anchor.localPosition);
