@@ -18,7 +18,7 @@ public class CameraTouchCtrl : MonoBehaviour
         NotificationCenter.DefaultCenter.AddObserver(this, "ResetCamera");
 
         // Scales the speed to a 1280-wide screen, so a 640-wide screen doubles it.
-        speed = (1280f / (float)Screen.width) * speed;
+        speed = (1280f / Screen.width) * speed;
     }
 
     private void ResetCamera(NotificationCenter.Notification note)

@@ -154,7 +154,7 @@ public class SmoothFollow : MonoBehaviour
                 // Seeds the smoothing state with the snapped pose so the next smoothed frame does
                 // not ease back from the old pose.
                 wantAngle = transform.eulerAngles;
-                wantPosition = transform.FindChild("AnchorPoint").transform.localPosition;
+                wantPosition = transform.FindChild("AnchorPoint").localPosition;
             }
             if (nextTarget != null)
             {
@@ -266,7 +266,7 @@ public class SmoothFollow : MonoBehaviour
         else
         {
             // Looked up lazily, so the anchor is not placed on the frame it is found.
-            AnchorPoint = transform.FindChild("AnchorPoint").transform;
+            AnchorPoint = transform.FindChild("AnchorPoint");
         }
         //LineRotate
         if (nowFollowData.useLineRotate && !ignoreTimedeltaTime)
@@ -301,7 +301,7 @@ public class SmoothFollow : MonoBehaviour
         if (nowFollowData.isDetectWall)
         {
             RaycastHit hit;
-            if (Physics.Linecast(transform.position, transform.TransformPoint(new Vector3(0, 0, -oldDistance) + nowFollowData.positionOffset), out hit, (int)nowFollowData.cullLayer))
+            if (Physics.Linecast(transform.position, transform.TransformPoint(new Vector3(0, 0, -oldDistance) + nowFollowData.positionOffset), out hit, nowFollowData.cullLayer))
             {
                 // A wall between rig and the anchor's place at preset distance pulls the camera in
                 // to the hit distance; with no hit it goes back to the preset distance.
