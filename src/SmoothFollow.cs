@@ -131,8 +131,7 @@ public class SmoothFollow : MonoBehaviour
 
     public void ChangeCameraByName(string getCameraName, bool smooth = true)
     {
-        SmoothFollowData nextdata = ReturnCamera(getCameraName);
-        GetCameraValue(nextdata, smooth);
+        GetCameraValue(ReturnCamera(getCameraName), smooth);
     }
 
     private void GetCameraValue(SmoothFollowData data, bool smooth = true)
