@@ -14,14 +14,14 @@ static class Program
         Scene.Add<global::Main>("Main");
         var flow = Scene.Add<GameFlow>("GameFlow");
 
-        WriteLine("== J1 AI car");
+        WriteLine("== AI car");
         AICar car = Scene.TrafficCar(new Vector3(100, 0, 0), new Vector3(100, 0, 20), new Vector3(120, 0, 20));
         Scene.Run(2.5f);
         WriteLine($"2.5 s: at {car.transform.position}, yaw {car.transform.eulerAngles.y:F1}, to {car.point.name}");
         Scene.Run(1.5f);
         WriteLine($"4 s: at {car.transform.position}, point left {(bool)car.point}");
 
-        WriteLine("== J2 Bus stop");
+        WriteLine("== Bus stop");
         BusRoadInfo bus = Scene.Bus();
         BusParkMission stop = Scene.BusStop(new Vector3(8, 0, 0), 6);
         GameObject door = Scene.UiPiece("OpenBusDoor", false), door2 = Scene.UiPiece("OpenBusDoor2", true);
@@ -32,14 +32,14 @@ static class Program
         for (; stop && seconds < 30; seconds += 0.5f) Scene.Run(0.5f);
         WriteLine($"door shown {door.activeSelf}; stop removed after {seconds} s; door2 shown {door2.activeSelf}; BusPeopleGoInOver heard {flow.boardingsDone}");
 
-        WriteLine("== J3 School stop");
+        WriteLine("== School stop");
         SchoolOverBusNode school = Scene.School(new Vector3(0, 0, 10), new Vector3(3, 0, 6), new Vector3(-2, 0, 9), new Vector3(0, 0, 12));
         bus.StartWalk(school);
         WriteLine($"timeList {Join(bus.timeList)}; riders {bus.currentPeoplelist.Count}");
         Scene.Run(8);
         WriteLine($"inside after 8 s: {Join(school.getInList.Select(p => p.InBusSpace()))}");
 
-        WriteLine("== J5 Skip (after StartFinishSchoolWalk and the context menu StartWalk)");
+        WriteLine("== Skip (after StartFinishSchoolWalk and the context menu StartWalk)");
         SchoolOverBusNode school2 = Scene.School(new Vector3(-10, 0, 0), new Vector3(-10, 0, 0));
         DancePeople pupil = school2.getInList[0];
         bus.StartFinishSchoolWalk(school2);
@@ -48,10 +48,10 @@ static class Program
         bus.SkipWalk();
         WriteLine($"walking {pupil.InActionState()}, inside {pupil.InBusSpace()}");
 
-        WriteLine("== J6 Riders");
+        WriteLine("== Riders");
         WriteLine($"inside: {bus.PassagerNumber()}");
 
-        WriteLine("== J4 Get-off stop");
+        WriteLine("== Get-off stop");
         EngineLoop.RunContextMenu(bus, "GetOffPoint");
         var gettingOff = school.getInList.Take(2).ToList();
         GetOffBusNode station = Scene.Station(new Vector3(6, 0, 0), gettingOff, new Vector3(6, 0, -1), new Vector3(7, 0, 2));
@@ -63,16 +63,16 @@ static class Program
         Scene.Run(Scene.FrameTime);
         WriteLine($"one destroyed, inside {bus.PassagerNumber()}");
 
-        WriteLine("== J8 Coin pack label");
+        WriteLine("== Coin pack label");
         BuyCashButton pack = Scene.CoinPack("coinpack_large_0.99", 1234567, true);
         EngineLoop.RunContextMenu(pack, "FreshInfo");
         WriteLine($"{pack.coinText.text} {pack.priceText.text}");
 
-        WriteLine("== J7 Buy");
+        WriteLine("== Buy");
         pack.ClickBuy();
         WriteLine($"money: {(global::Main.Sington().GetUserData().money)}");
 
-        WriteLine("== J9 Touch camera");
+        WriteLine("== Touch camera");
         Screen.width = 640;
         var touch = Scene.Add<CameraTouchCtrl>("TouchCamera");
         touch.angle = new Vector3(30, 0, 0);
@@ -86,7 +86,7 @@ static class Program
         Scene.Run(Scene.FrameTime);
         WriteLine($"ResetCamera: {touch.transform.eulerAngles}");
 
-        WriteLine("== J10 Lights and beep");
+        WriteLine("== Lights and beep");
         var lights = bus.GetComponent<CarLightsCtrl>();
         bus.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, -3);
         CrossPlatformInputManager.SetAxis("Horizontal", 1);
@@ -100,7 +100,7 @@ static class Program
         Scene.Run(1.5f);
         WriteLine($"released: right {lights.rightLight[0].activeSelf}, brake {lights.breakLight[0].activeSelf}");
 
-        WriteLine("== J11 Camera presets");
+        WriteLine("== Camera presets");
         SmoothFollow rig = Scene.CameraRig(bus.transform);
         Transform anchor = rig.transform.FindChild("AnchorPoint");
         rig.OnChangeCamera += (target, data) => WriteLine($"OnChangeCamera {data.name} on {target.name}");
@@ -114,7 +114,7 @@ static class Program
         rig.ChangeTargetNow(bus.transform);
         WriteLine($"target {rig.target.name}, preset {rig.nowFollowData.name}");
 
-        WriteLine("== J12 Camera each frame");
+        WriteLine("== Camera each frame");
         Scene.Run(1);
         WriteLine($"bus at {bus.transform.position}: rig {rig.transform.position} {rig.transform.eulerAngles}, anchor {anchor.localPosition}");
         var wall = Scene.Add<BoxCollider>("Wall", bus.transform.position + new Vector3(0, 1.5f, -3), bus.transform);
@@ -126,7 +126,7 @@ static class Program
         Scene.Run(2);
         WriteLine($"gone: {anchor.localPosition}");
 
-        WriteLine("== J13 Fade");
+        WriteLine("== Fade");
         rig.ChangeCameraByNameWithFade("Top", 0.5f, 0.3f);
         for (int i = 1; i <= 6; i++)
         {
@@ -135,7 +135,7 @@ static class Program
             WriteLine($"{i * 0.25f:F2} s: alpha {(fade ? fade.alpha.ToString("F2") : "gone")}, {rig.nowFollowData.name}");
         }
 
-        WriteLine("== J14 Shake");
+        WriteLine("== Shake");
         Transform lens = anchor.GetChild(0);
         rig.ShakeCamera(1, 0.5f);
         rig.ChangeCameraByName("Back", false);

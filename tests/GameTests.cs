@@ -44,11 +44,11 @@ public abstract class SceneTest
     }
 }
 
-// One test per job of shared/JOBS.md, on the scene that the example builds.
+// One test per job, on the scene that the example builds.
 public class JobTests : SceneTest
 {
     [Fact]
-    public void J1_AICarFollowsItsWaypoints()
+    public void AICarFollowsItsWaypoints()
     {
         AICar car = Scene.TrafficCar(Vector3.zero, new Vector3(0, 0, 20), new Vector3(20, 0, 20));
         Scene.Run(1.8f);
@@ -65,7 +65,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J2_PassengersBoardAtABusStop()
+    public void PassengersBoardAtABusStop()
     {
         var flow = Scene.Add<GameFlow>("GameFlow");
         BusRoadInfo bus = Scene.Bus();
@@ -88,7 +88,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J3_SchoolStopBoardingSchedule()
+    public void SchoolStopBoardingSchedule()
     {
         BusRoadInfo bus = Scene.Bus();
         SchoolOverBusNode school = Scene.School(new Vector3(0, 0, 10), new Vector3(3, 0, 6), new Vector3(1.5f, 0, 5), new Vector3(1.5f, 0, 8));
@@ -105,7 +105,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J4_GetOffStopSchedule()
+    public void GetOffStopSchedule()
     {
         BusRoadInfo bus = Scene.Bus();
         EngineLoop.RunContextMenu(bus, "GetOffPoint");
@@ -124,7 +124,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J5_SkipTheWalk()
+    public void SkipTheWalk()
     {
         BusRoadInfo bus = Scene.Bus();
         SchoolOverBusNode school = Scene.School(Vector3.zero, new Vector3(1.5f, 0, 8), new Vector3(1.5f, 0, 9));
@@ -136,7 +136,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J6_CountRidersInTheBus()
+    public void CountRidersInTheBus()
     {
         BusRoadInfo bus = Scene.Bus();
         var riders = Scene.People(bus.transform, Vector3.zero, Vector3.zero, Vector3.zero);
@@ -149,7 +149,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J7_BuyACoinPack()
+    public void BuyACoinPack()
     {
         var main = Scene.Add<Main>("Main");
         BuyCashButton pack = Scene.CoinPack("pack_0.99", 500, false);
@@ -160,7 +160,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J8_CoinPackLabel()
+    public void CoinPackLabel()
     {
         BuyCashButton pack = Scene.CoinPack("coinpack_large_0.99", 1234567, false);
         EngineLoop.RunContextMenu(pack, "FreshInfo");
@@ -169,7 +169,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J9_TouchOrbitCamera()
+    public void TouchOrbitCamera()
     {
         var touch = Scene.Add<CameraTouchCtrl>("TouchCamera");
         touch.angle = new Vector3(30, 0, 0);
@@ -188,7 +188,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J10_BusLightsAndReversingBeep()
+    public void BusLightsAndReversingBeep()
     {
         BusRoadInfo bus = Scene.Bus();
         var lights = bus.GetComponent<CarLightsCtrl>();
@@ -208,7 +208,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J11_FollowCameraPresets()
+    public void FollowCameraPresets()
     {
         BusRoadInfo bus = Scene.Bus();
         GameObject other = Scene.Make("Other", new Vector3(0, 0, 50));
@@ -238,7 +238,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J12_FollowCameraEachFrame()
+    public void FollowCameraEachFrame()
     {
         BusRoadInfo bus = Scene.Bus();
         SmoothFollow rig = Scene.CameraRig(bus.transform);
@@ -264,7 +264,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J13_ChangeCameraUnderAFade()
+    public void ChangeCameraUnderAFade()
     {
         SmoothFollow rig = Scene.CameraRig(Scene.Bus().transform);
         var listener = rig.gameObject.AddComponent<FadeListener>();
@@ -293,7 +293,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J14_CameraShake()
+    public void CameraShake()
     {
         SmoothFollow rig = Scene.CameraRig(Scene.Bus().transform);
         Transform lens = rig.transform.FindChild("AnchorPoint").GetChild(0);
